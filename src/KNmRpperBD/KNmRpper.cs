@@ -84,9 +84,9 @@ namespace KNmRpperBD
 
             object[] item;
 
-            if ((Params is object[]) && (!(Params is DBNull)))
+            if (Params is object[])
             {
-                item = (object[])(Params);
+                item = (object[])Params;
             }
             else
             {
@@ -405,7 +405,7 @@ namespace KNmRpperBD
             try
             {
                 object[] item = (object[])pArrPrograma;
-                Object[] item2;
+                object[] item2;
                 com.BuscarPathProgramaArreglo(item, pStParams, pStTipUsua, pStCodUsua, out item2);
                 pDataOUT = item2;
             }
@@ -433,8 +433,7 @@ namespace KNmRpperBD
             try
             {
                 object[] item = (object[])pDataIN;
-                var res = com.GenerarRMT(item);
-                return res;
+                return com.GenerarRMT(item);
             }
             catch (FaultException e)
             {
