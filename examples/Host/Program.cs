@@ -1,4 +1,4 @@
-// Does the desktop client's part: it creates KNmRpper, as the client does through COM, and calls each job once.
+// Does the desktop client's part: it creates KNmRpper, as the client does through COM, and makes each call once.
 using System;
 using System.Text;
 using KNmRpperBD;
